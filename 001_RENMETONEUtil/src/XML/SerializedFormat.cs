@@ -1,0 +1,8 @@
+namespace RENMETO.NE.Util.XML
+{
+    public enum SerializedFormat
+    {
+        Binary,
+        Document
+    }
+}

@@ -1,0 +1,6 @@
+using System.Security.Cryptography;
+using RENMETO.Util;
+
+namespace RENMETO.Util.Security
+{
+}
