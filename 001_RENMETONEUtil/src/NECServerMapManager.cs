@@ -538,9 +538,9 @@ namespace RENMETO.NE.Util
             {
                 try
                 {
-                    // The edition is set to NET before SystemRootPath is read, which makes it a
-                    // process-wide side effect of the first lookup.
-                    RENMETO.Util.KcEnv.KcEdition = RENMETO.Util.KcEdition.NET;
+                    // The edition is set to network before SystemRootPath is read, which makes it
+                    // a process-wide side effect of the first lookup.
+                    RENMETO.Util.KcEnv.KcEdition = RENMETO.Util.KcEdition.edition_network;
                     g_sServerMapXMLFile = RENMETO.Util.KcEnv.SystemRootPath + SERVERMAP_XML_FILENAME;
                 }
                 catch(Exception e)

@@ -625,6 +625,25 @@ namespace RENMETO.Util
             id = manufacturer + "-" + scannerModel + "-" + md5Result;
             return true;
         }
+        /// <summary>
+        /// Hashes the scanner name and model into 32 hex digits, the last part of a scanner ID.
+        /// </summary>
+        private static bool GenerateMD5(string scannerName, string scannerModel, ref string md5Result)
+        {
+            try
+            {
+                using (MD5 md5 = MD5.Create())
+                {
+                    md5Result = Security.KcHexHelper.ToString(md5.ComputeHash(Encoding.Unicode.GetBytes(scannerName + scannerModel)));
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(ex.Message);
+                return false;
+            }
+        }
         public static string GetImportID()
         {
             return GetImportID(false);
