@@ -441,6 +441,7 @@ namespace RENMETO.NE.Util
                 if(bFound == false)
                 {
                     g_lastError = "Could not find server information";
+                    bResult = false;
                 }
             }
             return bResult;
