@@ -7,7 +7,7 @@ namespace RENMETO.Tests
 {
     public class NECServerMapManagerTests
     {
-        static serverInfo Server(string name, string path, string type)
+        internal static serverInfo Server(string name, string path, string type)
         {
             serverInfo s = new serverInfo();
             s.name = name;
