@@ -332,7 +332,7 @@ namespace RENMETO.Util
         {
             get
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(260);
                 // CSIDL_FLAG_CREATE makes the shell create the folder if it is missing.
                 SHGetFolderPath(IntPtr.Zero, CSIDL_PERSONAL | CSIDL_FLAG_CREATE, IntPtr.Zero, SHGFP_TYPE_CURRENT, sb);
                 return sb.ToString();
@@ -342,7 +342,7 @@ namespace RENMETO.Util
         {
             get
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(260);
                 SHGetFolderPath(IntPtr.Zero, SIDL_COMMON_DOCUMENTS | CSIDL_FLAG_CREATE, IntPtr.Zero, SHGFP_TYPE_CURRENT, sb);
                 return sb.ToString();
             }
