@@ -96,7 +96,7 @@ namespace RENMETO.Util.MCE
                 }
 
                 // When this returns false no request file has been written.
-                if (timeout != -1 && sw.ElapsedMilliseconds > timeout)
+                if (timeout != -1 && sw.ElapsedMilliseconds >= timeout)
                 {
                     response = string.Empty;
                     return false;
