@@ -198,7 +198,7 @@ namespace RENMETO.NE.Util
 				{
 					//if the setup file name or directory has a Pound sign in it, we replace
 					//with the HTML escape character
-					sFileName = SpecialCharsHelper.PoundReplace(sFileName);
+					sFileName = SpecialCharsHelper.PoundSubstitute(sFileName);
 					
 					bool	bFound = false;
 
