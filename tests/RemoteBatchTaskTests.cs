@@ -40,6 +40,12 @@ namespace RENMETO.Tests
             Assert.Equal("SERVER1", task.GetTaskServerName());
             Assert.True(task.OutputTypeIsServer());
             Assert.Equal("JobA", new RemoteBatchTask().GetJobName(taskFile));
+
+            // [Remote] at byte 1000 crosses the end of the reader's first buffer.
+            string general = string.Format(Config, folder);
+            general = general.Substring(0, general.IndexOf("[Remote]")).PadRight(999, ';') + "\n";
+            File.WriteAllText(configFile, general + Config.Substring(Config.IndexOf("[Remote]")));
+            Assert.True(new RemoteBatchTask().LoadBatchTask(taskFile));
         }
 
         [Fact]

@@ -459,6 +459,7 @@ namespace RENMETO.NE.Util
 							// Rewinds to the start because [Remote] may come before [General],
 							// which LoadJobName has already read past.
 							tr.BaseStream.Seek(0, SeekOrigin.Begin);
+							tr.DiscardBufferedData();
 							bSet = LoadRemoteOutput(tr);
 						}
 						tr.Close();
