@@ -89,9 +89,10 @@ namespace RENMETO.Tests
             Assert.Equal("1", manager.GetVersionForSetupRef(catalog, n, false));
             Assert.Equal("1", manager.GetVersionForSetupRef(catalog, n, false));
 
+            Assert.True(manager.MarkAsDelete(catalog, a));
             Assert.True(manager.MarkAsDelete(catalog, SetupFile("JobSetups", "b.zip")));
             NESSetup job = ObjectXMLSerializer<NESSetups>.Load(catalog).arrNESSetups.Cast<NESSetup>().Single(s => s.Directory == "JobSetups");
-            Assert.Equal("DELETED", job.arrFiles.Cast<NESFile>().Single(f => f.Name == "b.zip").Version);
+            Assert.All(job.arrFiles.Cast<NESFile>(), f => Assert.Equal("DELETED", f.Version));
             Assert.Equal("1", manager.GetVersionForSetupRef(catalog, SetupFile("JobSetups", "b.zip"), true));
         }
 

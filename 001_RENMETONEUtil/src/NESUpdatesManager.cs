@@ -340,6 +340,7 @@ namespace RENMETO.NE.Util
 
 				if (i!=-1)
 				{
+					sFileName = SpecialCharsHelper.PoundSubstitute(sFileName);
 					Boolean	bFound = false;
 
 					foreach(NESSetup setup in ns.arrNESSetups)
