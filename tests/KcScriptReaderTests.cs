@@ -21,7 +21,10 @@ namespace RENMETO.Tests
         public void ReadsSectionsKeysAndValues()
         {
             KcScriptReader reader = new KcScriptReader();
-            Assert.True(reader.Load(Write("; comment\n[General]\nName = a = b\nName = second\n[ Other ]\nKey=1\n")));
+            string file = Write("; comment\n[General]\nName = a = b\nName = second\n  [ Other ]\nKey=1\n");
+            reader.SetFilePath(file, false);
+            Assert.True(reader.Load(""));
+            Assert.Equal(file, reader.FilePath);
             string value = null;
             Assert.True(reader.GetKeyValue("Name", "General", ref value));
             Assert.Equal("a = b", value);

@@ -111,7 +111,7 @@ namespace RENMETO.Util
             else
             {
                 //Update only the file is parsed successfully
-                filePath = scriptFilePath;
+                filePath = target;
             }
             return result;
         }
@@ -134,9 +134,7 @@ namespace RENMETO.Util
                         {
                             case LineType.Section:
                                 int rb = 0;
-                                // This checks the untrimmed line, although GetLineType trimmed it.
-                                // An indented "[name]" is therefore skipped, and its keys land in
-                                // the previous section.
+                                line = line.Trim();
                                 if (line[0] == '[')
                                 {
                                     if ((rb = line.LastIndexOf(']')) >= 1)
