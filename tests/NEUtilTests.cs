@@ -18,6 +18,11 @@ namespace RENMETO.Tests
             Assert.Equal("http://sync2", ClientConfigurationManager.GetLastSyncServerPath());
             Assert.Equal("http://current", ClientConfigurationManager.GetCurrentServerPath());
             Assert.Equal(new[] { "SYNCSERVER:http://sync2", "CURRENTSERVER:http://current" }, File.ReadAllLines(ClientConfigurationManager.ConfigFile));
+
+            // A setter keeps the other value that the file holds, not the one last read here.
+            File.WriteAllLines(ClientConfigurationManager.ConfigFile, new[] { "SYNCSERVER:http://other", "CURRENTSERVER:http://current" });
+            ClientConfigurationManager.SetCurrentServerPath("http://current2");
+            Assert.Equal(new[] { "SYNCSERVER:http://other", "CURRENTSERVER:http://current2" }, File.ReadAllLines(ClientConfigurationManager.ConfigFile));
         }
 
         [Fact]
@@ -57,6 +62,7 @@ namespace RENMETO.Tests
             Assert.Equal(0, file.compareVersion("1.10"));
             Assert.Equal(1, file.compareVersion("1.9"));
             Assert.Equal(-1, file.compareVersion("2.0.1"));
+            Assert.Equal(-1, file.compareVersion("2.0"));
             file.Version = "1.2";
             Assert.Equal(-1, file.compareVersion("12"));
 

@@ -38,6 +38,7 @@ namespace RENMETO.NE.Util
 		}
 		static public void SetLastSyncServerPath(string lastSyncServerPath)
 		{
+			LoadFromConfig();
 			g_sLastSyncServerPath = lastSyncServerPath;
 			SaveToConfig();
 		}
@@ -49,6 +50,7 @@ namespace RENMETO.NE.Util
 		}
 		static public void SetCurrentServerPath(string serverPath)
 		{
+			LoadFromConfig();
 			g_sCurrentServerPath = serverPath;
 			SaveToConfig();
 		}
@@ -80,7 +82,7 @@ namespace RENMETO.NE.Util
 		}
 
 		/// <summary>
-		/// Always rewrites both lines, so each setter also saves the other value held in memory.
+		/// Always rewrites both lines; each setter loads the file first, so the other value is kept.
 		/// </summary>
 		static private void SaveToConfig()
 		{

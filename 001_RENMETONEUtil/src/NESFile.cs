@@ -42,21 +42,21 @@ namespace RENMETO.NE.Util
             {
                 return 0;
             }
-            // Drops every non-digit and reads what is left as one integer, so "1.10" becomes 110
-            // and "2.0.1" becomes 201. This can misorder versions with differently sized parts,
-            // and a string with no digits makes ToInt32 throw.
-            String regex = "[^\\d]*";
-            String v1 = Regex.Replace(Version, regex, "");
-            String v2 = Regex.Replace(vIn, regex, "");
+            // Compares the runs of digits in order as numbers, so "1.10" is newer than "1.9" and
+            // older than "2.0"; a missing part counts as 0.
+            String regex = "\\d+";
+            MatchCollection v1 = Regex.Matches(Version, regex);
+            MatchCollection v2 = Regex.Matches(vIn, regex);
 
-            int n1 = System.Convert.ToInt32(v1);
-            int n2 = System.Convert.ToInt32(v2);
+            for (int i = 0; i < Math.Max(v1.Count, v2.Count); i++)
+            {
+                long n1 = i < v1.Count ? System.Convert.ToInt64(v1[i].Value) : 0;
+                long n2 = i < v2.Count ? System.Convert.ToInt64(v2[i].Value) : 0;
+                if (n1 != n2)
+                    return n1 < n2 ? -1 : 1;
+            }
 
-            // Different strings with the same digits, such as "1.2" and "12", give -1, never 0.
-            if (n1 <= n2)
-                return -1;
-
-            return 1;
+            return 0;
         }
     }
 }
