@@ -83,7 +83,7 @@ namespace RENMETO.Tests
         }
 
         [Fact]
-        public void AMapFileThatIsNotXmlReadsAsEmptyAndIsReplacedOnAdd()
+        public void AMapFileThatIsNotXmlReadsAsEmptyAndIsKeptOnAdd()
         {
             string file;
             NECServerMapManager m = NewManager(out file);
@@ -91,8 +91,9 @@ namespace RENMETO.Tests
             Assert.Empty(m.GetServers());
             Assert.StartsWith("GetServerMap() Exception = ", m.GetLastError());
 
-            Assert.True(m.AddServer(Server("O", "http://o/out", m.TypeOutput())));
-            Assert.Single(m.GetOutputServers());
+            Assert.False(m.AddServer(Server("O", "http://o/out", m.TypeOutput())));
+            Assert.StartsWith("GetServerMap() Exception = ", m.GetLastError());
+            Assert.Equal("not xml", File.ReadAllText(file));
         }
     }
 }

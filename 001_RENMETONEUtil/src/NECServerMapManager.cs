@@ -318,9 +318,9 @@ namespace RENMETO.NE.Util
                 bool bNewServer = true;
 
                 NECServerMap serverMap = GetServerMap();
-                // A null map means the file is missing or unreadable. In that case the add goes
-                // ahead on a new empty map, so an unreadable file is replaced by one holding only
-                // the new entry.
+                // A null map means the file is missing or unreadable. A missing file gets a new
+                // empty map; an unreadable one is left as it is and the add fails with the read
+                // error in g_lastError.
                 if(serverMap != null)
                 {
                     foreach(NECServer server in serverMap.arrNECServers)
@@ -337,6 +337,10 @@ namespace RENMETO.NE.Util
                 {
                     if(serverMap == null)
                     {
+                        if(File.Exists(FindServerMapXMLFile()))
+                        {
+                            return false;
+                        }
                         serverMap = new NECServerMap();
                     }
 
@@ -388,9 +392,7 @@ namespace RENMETO.NE.Util
 
             if(bResult)
             {
-                // The save result is ignored, so this returns true even when writing the file
-                // failed; only g_lastError shows it.
-                SaveServerMap(serverMap);
+                bResult = SaveServerMap(serverMap);
             }
             else
             {
