@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using RENMETO.NE.Util;
 using RENMETO.NE.Util.XML;
 using Xunit;
@@ -83,6 +85,16 @@ namespace RENMETO.Tests
             Assert.Equal("1", manager.GetVersionForSetupRef(catalog, a, true));
             Assert.Equal("2", manager.GetVersionForSetupRef(catalog, a, true));
             Assert.Equal("2", manager.GetVersionForSetupRef(catalog, a, false));
+
+            // Two threads incrementing the same entry lose no update.
+            Thread[] threads = Enumerable.Range(0, 2).Select(t => new Thread(() =>
+            {
+                for (int k = 0; k < 10; k++)
+                    new NESUpdatesManager().GetVersionForSetupRef(catalog, a, true);
+            })).ToArray();
+            Array.ForEach(threads, t => t.Start());
+            Array.ForEach(threads, t => t.Join());
+            Assert.Equal("22", manager.GetVersionForSetupRef(catalog, a, false));
 
             // A file new to a known directory is added at 1 and saved.
             string n = SetupFile("PageSetups", "new.zip");

@@ -21,7 +21,8 @@ namespace RENMETO.NE.Util
 
 		/// <summary>
 		/// Unnamed, so the mutex is local to this process and shared by every instance. It covers
-		/// the load, change and save of the catalog in MarkAsDelete and ProcessUpdates.
+		/// the load, change and save of the catalog in GetVersionForSetupRef, MarkAsDelete and
+		/// ProcessUpdates.
 		/// </summary>
 		static Mutex NESupdatesXML_mut = new System.Threading.Mutex();
 
@@ -163,6 +164,8 @@ namespace RENMETO.NE.Util
 					g_lastErrorCode = NELogger.NELOG_CS_RA7;
 					return "-1";
 				}
+
+				NESupdatesXML_mut.WaitOne();
 				
 				//get the NESSetups object for this setupRef
 				NESSetups ns = GetSetupsFromFilename(xmlPath);
@@ -171,6 +174,8 @@ namespace RENMETO.NE.Util
 				{
 					g_lastError = "GetVersionForSetupRef() Could not load Server Setups";
 					g_lastErrorCode = NELogger.NELOG_CS_RA4;
+
+					NESupdatesXML_mut.ReleaseMutex();	
 					return "-1";
 				}
 
@@ -258,9 +263,9 @@ namespace RENMETO.NE.Util
 					if(bFound)
 					{
 						//save the file if the version was incremented
-						if (bIncrement)
+						if (bIncrement && !SaveSetupsToFile(ns, xmlPath))
 						{
-							SaveSetupsToFile(ns, xmlPath);
+							sVersion = "-1";
 						}
 					}
 					else
@@ -276,9 +281,12 @@ namespace RENMETO.NE.Util
 					g_lastErrorCode = NELogger.NELOG_CS_RA6;
 					sVersion = "-1";
 				}
+
+				NESupdatesXML_mut.ReleaseMutex();	
 			}
 			catch (Exception e)
 			{
+				NESupdatesXML_mut.ReleaseMutex();	
 				g_lastError = string.Format("GetVersionForSetupRef() Exception = {0}", e.Message);
 				NELogger.LogE("GetVersionForSetupRef() ERROR = " + g_lastError);
 				sVersion = "-1";
@@ -370,7 +378,7 @@ namespace RENMETO.NE.Util
 					if (bFound)
 					{
 						//save the file
-						SaveSetupsToFile(ns, xmlPath);
+						bRet = SaveSetupsToFile(ns, xmlPath);
 					}
 					else
 					{
