@@ -46,6 +46,9 @@ namespace RENMETO.Tests
             general = general.Substring(0, general.IndexOf("[Remote]")).PadRight(999, ';') + "\n";
             File.WriteAllText(configFile, general + Config.Substring(Config.IndexOf("[Remote]")));
             Assert.True(new RemoteBatchTask().LoadBatchTask(taskFile));
+
+            task.SetServerDomainName("https://ne1:443/svc");
+            Assert.Equal("NE1:443", task.GetServerDomainName());
         }
 
         [Fact]
@@ -62,6 +65,12 @@ namespace RENMETO.Tests
             Directory.Delete(imagesFolder);
             Assert.False(task.LoadBatchTask(taskFile));
             Assert.StartsWith("Error parsing Config file", task.GetLastError());
+
+            using (File.Open(configFile, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.False(task.LoadBatchTask(taskFile));
+                Assert.StartsWith("IO Exception", task.GetLastError());
+            }
 
             File.Delete(configFile);
             Assert.False(task.LoadBatchTask(taskFile));
@@ -111,12 +120,24 @@ namespace RENMETO.Tests
             Assert.True(task.SetJobRoot(configFile, "/new/root"));
             Assert.Contains("JobRoot = /new/root\\", File.ReadAllText(configFile));
 
+            // A temp file left by an earlier failure is not carried into the result.
+            File.WriteAllText(configFile + ".tmp", "stale\n");
             Assert.True(task.SetJobRootAndRemoveRemoteOutput(configFile, "/other"));
             string text = File.ReadAllText(configFile);
             Assert.Contains("JobRoot = /other\\", text);
             Assert.DoesNotContain("[Remote]", text);
             Assert.DoesNotContain("ExportRoot", text);
             Assert.Contains("[Other]", text);
+            Assert.DoesNotContain("stale", text);
+
+            // A [Remote] section without its Enable line ends at the next header, which stays.
+            File.WriteAllText(configFile, "[General]\nJobRoot = a\n[Remote]\nExportRootSelectType = 1\nExportRoot = S\n[Other]\nKey = 1\n");
+            Assert.True(task.SetJobRootAndRemoveRemoteOutput(configFile, "/b"));
+            Assert.Equal("[General]\nJobRoot = /b\\\n[Other]\nKey = 1\n", File.ReadAllText(configFile));
+
+            File.WriteAllText(taskFile + ".tmp", "stale\n");
+            Assert.True(task.SetJobSetupRootPath(taskFile, "/setups"));
+            Assert.Equal("[Task Content]\nJobSetupRootPath = /setups\\\nJobName = JobB\nBatchName = B001\n", File.ReadAllText(taskFile));
 
             File.WriteAllText(configFile, "[General]\nKeepBatch = 0\n");
             Assert.False(task.SetJobRoot(configFile, "/x"));

@@ -144,8 +144,8 @@ namespace RENMETO.NE.Util
 				try
 				{
 					string sifileCopy = sifile + ".REMOTEBATCH";
-					TextWriter tw = new StreamWriter(sifileCopy, false, System.Text.Encoding.Unicode);
 					StreamReader tr = new StreamReader(sifile);
+					TextWriter tw = new StreamWriter(sifileCopy, false, System.Text.Encoding.Unicode);
 					string tmpsline;
 					while((tmpsline = tr.ReadLine()) != null)
 					{
@@ -398,8 +398,8 @@ namespace RENMETO.NE.Util
 				if(File.Exists(taskFile))
 				{
 					string taskFileCopy = taskFile + ".REMOTEBATCH";
-					TextWriter tw = new StreamWriter(taskFileCopy, false, System.Text.Encoding.Unicode);
 					StreamReader tr = new StreamReader(taskFile);
+					TextWriter tw = new StreamWriter(taskFileCopy, false, System.Text.Encoding.Unicode);
 					string tmpsline;
 					while((tmpsline = tr.ReadLine()) != null)
 					{
@@ -468,10 +468,12 @@ namespace RENMETO.NE.Util
 				catch(IOException e) 
 				{
 					SetLastError(string.Format("IO Exception = {0}", e.Message));
+					bSet = false;
 				}
 				catch(Exception e) 
 				{
 					  SetLastError(string.Format("Exception = {0}", e.Message));
+					  bSet = false;
 				}
 			}
 			return bSet;
@@ -494,6 +496,7 @@ namespace RENMETO.NE.Util
 			m_ServerDomainName = httpConnectionPath;
 			m_ServerDomainName = m_ServerDomainName.ToUpper();
 			m_ServerDomainName = m_ServerDomainName.Replace("HTTP://", "");
+			m_ServerDomainName = m_ServerDomainName.Replace("HTTPS://", "");
 			int slash = m_ServerDomainName.IndexOf("/");
 			if(slash != -1)
 				m_ServerDomainName = m_ServerDomainName.Substring(0, slash);
@@ -738,8 +741,8 @@ namespace RENMETO.NE.Util
 			m_lastError = s;
 		}
 		/// <summary>
-		/// The ".tmp" writer appends, so a leftover temp file from an earlier failure ends up in
-		/// the result. A trailing backslash is added to the path.
+		/// The ".tmp" writer starts a new file, so a leftover temp file from an earlier failure is
+		/// overwritten. A trailing backslash is added to the path.
 		/// </summary>
 		public bool SetJobSetupRootPath(string taskFile, string jobSetupRootPath)
 		{
@@ -747,8 +750,8 @@ namespace RENMETO.NE.Util
 			try
 			{
 				string taskFileCopy = taskFile + ".tmp";
-				TextWriter tw = new StreamWriter(taskFileCopy, true, System.Text.Encoding.Unicode);
 				StreamReader tr = new StreamReader(taskFile);
+				TextWriter tw = new StreamWriter(taskFileCopy, false, System.Text.Encoding.Unicode);
 				string tmpsline;
 				while((tmpsline = tr.ReadLine()) != null)
 				{
@@ -791,8 +794,8 @@ namespace RENMETO.NE.Util
 			try
 			{
 				string configFileCopy = configFile + ".tmp";
-				TextWriter tw = new StreamWriter(configFileCopy, true, System.Text.Encoding.Unicode);
 				StreamReader tr = new StreamReader(configFile);
+				TextWriter tw = new StreamWriter(configFileCopy, false, System.Text.Encoding.Unicode);
 				string tmpsline;
 				while((tmpsline = tr.ReadLine()) != null)
 				{
@@ -829,7 +832,7 @@ namespace RENMETO.NE.Util
 		}
 		/// <summary>
 		/// Drops the whole [Remote] section header and its lines until three keys or the next
-		/// header. A header that ends the skip is dropped too.
+		/// header. A header that ends the skip is kept.
 		/// </summary>
 		public bool SetJobRootAndRemoveRemoteOutput(string configFile, string jobRoot)
 		{
@@ -837,8 +840,8 @@ namespace RENMETO.NE.Util
 			try
 			{
 				string configFileCopy = configFile + ".tmp";
-				TextWriter tw = new StreamWriter(configFileCopy, true, System.Text.Encoding.Unicode);
 				StreamReader tr = new StreamReader(configFile);
+				TextWriter tw = new StreamWriter(configFileCopy, false, System.Text.Encoding.Unicode);
 				string tmpsline;
 				bool wroteJobRoot = false;
 				while((tmpsline = tr.ReadLine()) != null)
@@ -860,6 +863,8 @@ namespace RENMETO.NE.Util
 								keysFound++;
 							else if(tmpsline.Contains(ENABLE_ROOT))
 								keysFound++;
+							if(IsKeyWord(tmpsline))
+								tw.WriteLine(tmpsline);
 							if(IsKeyWord(tmpsline) || keysFound == 3)
 								break;
 						}
