@@ -16,16 +16,19 @@ namespace RENMETO.Tests
             Directory.CreateDirectory(client.MCEPath);
             File.WriteAllText(Path.Combine(client.MCEPath, "server.lck"), "");
             string request = null;
-            // Answers as the MCE service would: a read-only response beside the request.
+            // Answers as the MCE service would: a response beside the request, marked read-only once
+            // it is fully written.
             Task service = Task.Run(() =>
             {
                 string file;
-                while ((file = Directory.GetFiles(client.MCEPath, "*.request").FirstOrDefault()) == null)
+                while ((file = Directory.GetFiles(client.MCEPath, "*.request").FirstOrDefault(f => (File.GetAttributes(f) & FileAttributes.ReadOnly) != 0)) == null)
                 {
                     Thread.Sleep(20);
                 }
                 request = File.ReadAllText(file);
                 string response = Path.ChangeExtension(file, "response");
+                File.WriteAllText(response, "do");
+                Thread.Sleep(300);
                 File.WriteAllText(response, "done\nmore\n");
                 File.SetAttributes(response, FileAttributes.ReadOnly);
             });

@@ -120,7 +120,9 @@ namespace RENMETO.Util.MCE
 
                 while (timeout == -1 || sw.ElapsedMilliseconds < timeout)
                 {
-                    if (File.Exists(serviceResponsePath))
+                    // The service marks the response read-only once it is fully written, as this
+                    // client does with the request.
+                    if (File.Exists(serviceResponsePath) && (File.GetAttributes(serviceResponsePath) & FileAttributes.ReadOnly) != 0)
                     {
                         using (StreamReader reader = new StreamReader(serviceResponsePath))
                         {
@@ -128,8 +130,7 @@ namespace RENMETO.Util.MCE
                             response = reader.ReadLine();
                         }
 
-                        // The response file is deleted only when it is read-only; otherwise it is
-                        // left in the folder.
+                        // The read-only mark is cleared so that the response file can be deleted.
                         if ((File.GetAttributes(serviceResponsePath) & FileAttributes.ReadOnly) != 0)
                         {
                             File.SetAttributes(serviceResponsePath, FileAttributes.Normal);
