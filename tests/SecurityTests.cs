@@ -29,6 +29,9 @@ namespace RENMETO.Tests
                 string encrypted = text.Encrypt(key);
                 Assert.Equal(3 * key.KeySizeInBytes, Convert.FromBase64String(encrypted).Length);
                 Assert.Equal(text, encrypted.Decrypt(key));
+                // A surrogate pair across the first chunk boundary.
+                string emoji = new string('x', key.MaxEncryptStringLen - 1) + "\U0001F600 tail";
+                Assert.Equal(emoji, emoji.Encrypt(key).Decrypt(key));
 
                 string signature = text.Sign(key);
                 Assert.True(text.Verify(signature, key));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
@@ -41,8 +42,8 @@ namespace RENMETO.Util.Security
         #endregion
 
         /// <summary>
-        /// Splits long text into chunks of MaxEncryptStringLen characters, encrypts each as UTF-16
-        /// and joins the ciphertexts into one Base64 string.
+        /// Splits the UTF-16 bytes of long text into chunks of MaxEncryptStringLen characters,
+        /// encrypts each and joins the ciphertexts into one Base64 string.
         /// </summary>
         public static string Encrypt(this string source, KcAsymmetricKey key)
         {
@@ -79,13 +80,14 @@ namespace RENMETO.Util.Security
                 length = count * key.KeySizeInBytes;
             }
             byte[] encryptBytes = new byte[length];
-            string sourceString = null;
+            // The chunks are cut from the bytes of the whole text, so a surrogate pair that falls on
+            // a chunk boundary keeps both halves.
+            byte[] sourceBytes = source.ToUnicode();
             byte[] bOriginalString;
             byte[] bEncrypted;
             for (int i = 0; i < count; ++i)
             {
-                sourceString = source.Substring(maxSourceStrLenth * i, maxSourceStrLenth);
-                bOriginalString = sourceString.ToUnicode();
+                bOriginalString = sourceBytes.Skip(maxSourceStrLenth * 2 * i).Take(maxSourceStrLenth * 2).ToArray();
                 bEncrypted = bOriginalString.Encrypt(key);
                 // Offsets use the actual ciphertext length, which matches KeySizeInBytes for a
                 // single key.
@@ -94,8 +96,7 @@ namespace RENMETO.Util.Security
 
             if (remain > 0)
             {
-                sourceString = source.Substring(key.MaxEncryptStringLen * count, remain);
-                bOriginalString = sourceString.ToUnicode();
+                bOriginalString = sourceBytes.Skip(maxSourceStrLenth * 2 * count).ToArray();
                 bEncrypted = bOriginalString.Encrypt(key);
                 Array.Copy(bEncrypted, 0, encryptBytes, count * bEncrypted.Length, bEncrypted.Length);
             }
@@ -105,7 +106,7 @@ namespace RENMETO.Util.Security
 
         /// <summary>
         /// Reverses Encrypt(string): each KeySizeInBytes slice of the Base64-decoded input is
-        /// decrypted on its own and the UTF-16 texts are concatenated in order.
+        /// decrypted on its own and the bytes are joined in order, then read as UTF-16.
         /// </summary>
         public static string Decrypt(this string source, KcAsymmetricKey key)
         {
@@ -126,7 +127,7 @@ namespace RENMETO.Util.Security
                 return decrypted.UnicodeToString();
             }
 
-            StringBuilder decryptedTextBuilder = new StringBuilder();
+            List<byte> decryptedBytes = new List<byte>();
             // Trailing bytes short of a whole block are dropped without error.
             int groupCount = sourceBytes.Length / decryptedBlockSize;
             // One buffer is reused for every block because each Array.Copy overwrites all of it.
@@ -134,12 +135,12 @@ namespace RENMETO.Util.Security
             for (int i = 0; i < groupCount; i++)
             {
                 Array.Copy(sourceBytes, i * decryptedBlockSize, bEncryptedBuffer, 0, decryptedBlockSize);
-                // Chunks were cut on character boundaries, so each block decodes to whole UTF-16
-                // characters.
-                decryptedTextBuilder.Append(bEncryptedBuffer.Decrypt(key).UnicodeToString());
+                // A block may end inside a surrogate pair, so the text is read only once all the
+                // blocks are joined.
+                decryptedBytes.AddRange(bEncryptedBuffer.Decrypt(key));
             }
 
-            return decryptedTextBuilder.ToString();
+            return decryptedBytes.ToArray().UnicodeToString();
         }
 
         public static byte[] Encrypt(this byte[] source, KcAsymmetricKey key)
