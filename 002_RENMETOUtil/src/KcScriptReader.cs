@@ -325,6 +325,10 @@ namespace RENMETO.Util
                         // A zero size is an empty record and is skipped.
                         if (size > 0)
                         {
+                            if (size > buff.Length)
+                            {
+                                buff = new byte[size];
+                            }
                             //Read file
                             if (stream.Read(buff, 0, (int)size) != size)
                             {

@@ -23,10 +23,12 @@ namespace RENMETO.Util.Security
 	    /// </summary>
 	    public static int GenerateRandomNumber()
 	    {
-	        var rnd = new RNGCryptoServiceProvider();
-	        byte[] result = new byte[2];
-	        rnd.GetBytes(result);
-	        return result[0]*result[1];
+	        using (var rnd = new RNGCryptoServiceProvider())
+	        {
+	            byte[] result = new byte[2];
+	            rnd.GetBytes(result);
+	            return result[0]*result[1];
+	        }
 	    }
 
 	    /// <summary>
