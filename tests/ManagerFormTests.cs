@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using RENMETO.NE.Util;
 using ServerMapManagerApplication;
@@ -110,24 +111,49 @@ namespace RENMETO.Tests
         public void ModifyReplacesAndDeleteRemovesTheSelectedServer()
         {
             OpenMap();
+            Add("Main12", "localhost:8080", 0);
             Add("Main1", "localhost:8080", 0);
             Add("Out1", "localhost:8081", 1);
-            Tree().SelectedNode = Tree().Nodes[1].Nodes[0];
+            Tree().SelectedNode = Tree().Nodes[2].Nodes[0];
             Get<TextBox>("textBoxConnectionPath").Text = "localhost:9091";
             Get<Button>("buttonModifyServer").PerformClick();
             Assert.Equal("Modify Server Success", Status().Last());
             NECServerMapManager m = MapFile();
             Assert.Equal("http://localhost:9091/KCSNEOutputService/NEServerService.svc", ((NECServerMapManager.serverInfo)m.GetOutputServers().Cast<object>().Single()).path);
-            Assert.Equal(2, Tree().Nodes.Count);
+            Assert.Equal(3, Tree().Nodes.Count);
 
-            // Deleting a main server takes its license entry along.
-            Tree().SelectedNode = Tree().Nodes[0];
+            // Deleting a main server takes its own license entry along, not that of a server on
+            // the same host whose name starts the same.
+            Tree().SelectedNode = Tree().Nodes[1];
             Get<Button>("buttonDeleteServer").PerformClick();
             Assert.Contains("Delete Server Complete", Status());
-            Assert.Empty(m.GetAdminServers());
-            Assert.Empty(m.GetLicenseServers());
+            Assert.Equal("Main12", ((NECServerMapManager.serverInfo)m.GetAdminServers().Cast<object>().Single()).name);
+            Assert.Equal("Main12 License", ((NECServerMapManager.serverInfo)m.GetLicenseServers().Cast<object>().Single()).name);
             Assert.Single(m.GetOutputServers());
-            Assert.Equal("Out1", Tree().Nodes.Cast<TreeNode>().Single().Text);
+            Assert.Equal(new[] { "Main12", "Out1" }, Tree().Nodes.Cast<TreeNode>().Select(n => n.Text));
+        }
+
+        [Fact]
+        public void AutoCheckOnThePoolReportsThroughTheWindowsThread()
+        {
+            OpenMap();
+            Add("Out1", "localhost:8081", 1);
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                Thread check = new Thread(() => Call("ThreadStartup", (object)null));
+                check.Start();
+                while (check.IsAlive)
+                {
+                    Application.DoEvents();
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
+            Assert.Equal("Finished Server Health Checks: Checked 1 Servers", Status().Last());
+            Assert.DoesNotContain(Status(), s => s.StartsWith("HealthCheckServer() Exception"));
         }
 
         [Fact]

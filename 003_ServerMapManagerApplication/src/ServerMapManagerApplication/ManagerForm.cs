@@ -363,10 +363,17 @@ namespace ServerMapManagerApplication
         /// </summary>
         private void ThreadStartup (Object nullObject)
         {
-            //##### MUST INVOKE WITH FUNCTION TO SET CURSOR AS SAME THREAD AS MAIN THREAD
-            Invoke(new UpdateCursorCallback(this.UpdateCursor), new object[] { Cursors.WaitCursor });
-            HealthCheckServers();
-            Invoke(new UpdateCursorCallback(this.UpdateCursor), new object[] { Cursors.Default });
+            try
+            {
+                //##### MUST INVOKE WITH FUNCTION TO SET CURSOR AS SAME THREAD AS MAIN THREAD
+                Invoke(new UpdateCursorCallback(this.UpdateCursor), new object[] { Cursors.WaitCursor });
+                HealthCheckServers();
+                Invoke(new UpdateCursorCallback(this.UpdateCursor), new object[] { Cursors.Default });
+            }
+            catch (InvalidOperationException)
+            {
+                // The window was closed during the checks, so there is nothing left to report to.
+            }
         }
 
         public void UpdateCursor(Cursor c)
@@ -507,10 +514,9 @@ namespace ServerMapManagerApplication
 
         /// <summary>
         /// Pairs a main server with its license server. The first pass needs both the host to
-        /// appear in the license path and the main name to appear in the license name, which holds
-        /// for entries added here because the license name is the main name plus LICENSE_KW. The
-        /// second pass falls back to host only, so with several main servers on one host a
-        /// different server's license entry may be returned.
+        /// appear in the license path and the license name to be the main name plus LICENSE_KW,
+        /// as for entries added here. The second pass falls back to host only, so with several
+        /// main servers on one host a different server's license entry may be returned.
         /// </summary>
         private NECServerMapManager.serverInfo FindMatchingLicenseServer(string serverName, string adminPath, ArrayList serversArr)
         {
@@ -530,7 +536,7 @@ namespace ServerMapManagerApplication
             {
                 if (g_sM.IsTypeLicense(sInfo.type))
                 {
-                    if ((sInfo.path.Contains(adminIP)) && (sInfo.name.Contains(serverName)))
+                    if ((sInfo.path.Contains(adminIP)) && (sInfo.name.Equals(serverName + LICENSE_KW)))
                     { retServer.Copy(sInfo); bFound = true; break; }
                 }
             }
@@ -926,6 +932,12 @@ namespace ServerMapManagerApplication
             }
             catch (Exception ex)
             {
+                // A proxy that the error left faulted is dropped, so the next check makes a new one.
+                if (g_bClientServices && g_ClientServices.State == CommunicationState.Faulted)
+                {
+                    g_ClientServices.Abort();
+                    g_bClientServices = false;
+                }
                 Invoke(new UpdateListCallBack(this.UpdateList), new object[] { "HealthCheckServer() Exception = " + ex.Message });
             }
             if (bInteractive)
@@ -973,7 +985,8 @@ namespace ServerMapManagerApplication
         /// <summary>
         /// The proxy is created once and then reused; the flag is set only after the constructor
         /// returns. Catching EndpointNotFoundException before CommunicationException matters
-        /// because it derives from it.
+        /// because it derives from it. It also runs on the health-check thread, so the errors
+        /// reach the list through Invoke.
         /// </summary>
         private bool attachToClientService()
         {
@@ -988,16 +1001,16 @@ namespace ServerMapManagerApplication
                 }
                 catch (EndpointNotFoundException exr)
                 {
-                    UpdateList(string.Format("attachToClientService() EndpointNotFoundException = {0}", exr.Message));
+                    Invoke(new UpdateListCallBack(this.UpdateList), new object[] { string.Format("attachToClientService() EndpointNotFoundException = {0}", exr.Message) });
 
                 }
                 catch (CommunicationException exs)
                 {
-                    UpdateList(string.Format("attachToClientService()CommunicationException = {0}", exs.Message));
+                    Invoke(new UpdateListCallBack(this.UpdateList), new object[] { string.Format("attachToClientService()CommunicationException = {0}", exs.Message) });
                 }
                 catch (System.Exception ex)
                 {
-                    UpdateList(string.Format("Exception = {0}", ex.Message));
+                    Invoke(new UpdateListCallBack(this.UpdateList), new object[] { string.Format("Exception = {0}", ex.Message) });
                 }
             }
             return g_bClientServices;
@@ -1104,7 +1117,7 @@ namespace ServerMapManagerApplication
             {
                 // The main entry is deleted first, then its license entry is looked up in the
                 // remaining list. If that lookup fails, the placeholder with path "NO MATCH" is
-                // passed to DeleteServer, and the tree node stays even though the main entry is
+                // passed to DeleteServer, which fails; the node still goes, as the main entry is
                 // gone.
                 if (g_sM.DeleteServer(sInfo))
                 {
@@ -1121,6 +1134,8 @@ namespace ServerMapManagerApplication
                         {
                             UpdateList(string.Format("Delete License Server : {0}", g_sM.GetLastError()));
                         }
+                        treeViewServers.Nodes.Remove(parentNode);
+                        bRes = true;
                     }
                 }
                 else
