@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using System.Threading;
 
 namespace ServerMapManagerApplication
 {
@@ -18,9 +19,10 @@ namespace ServerMapManagerApplication
         public int NECHealthCheckServer(string serverIP, bool bIsOutputServer)
         {
             int retValue = 0;
+            NEServerClient client = null;
             try
             {
-                NEServerClient client = new NEServerClient("BasicHttpBinding_INEServer", serverIP);
+                client = new NEServerClient("BasicHttpBinding_INEServer", serverIP);
                 bool retStatus = client.NESServerHealthCheck(bIsOutputServer);
                 if (bIsOutputServer)
                 {
@@ -45,7 +47,9 @@ namespace ServerMapManagerApplication
             catch (Exception ex)
             {
                 retValue = 0;
-                // The client is not closed when the call throws.
+                // A failed call leaves the client unusable, so it is aborted.
+                if (client != null)
+                    client.Abort();
                 g_lastError = ex.Message;
             }
             return retValue;
@@ -53,9 +57,10 @@ namespace ServerMapManagerApplication
         public int NECHealthCheckServerLite(string serverIP)
         {
             int retValue = 0;
+            NEServerClient client = null;
             try
             {
-                NEServerClient client = new NEServerClient("BasicHttpBinding_INEServer", serverIP);
+                client = new NEServerClient("BasicHttpBinding_INEServer", serverIP);
                 bool retStatus = client.NESServerHealthCheckLite();
                 if (retStatus == true)
                 {
@@ -67,15 +72,17 @@ namespace ServerMapManagerApplication
             catch (Exception ex)
             {
                 retValue = 0;
+                if (client != null)
+                    client.Abort();
                 g_lastError = ex.Message;
             }
             return retValue;
         }
         public string NECGetLastError()
         {
-            string lastError = g_lastError;
             // The error is cleared once read, so a second call returns "" until the next failure.
-            g_lastError = "";
+            // Reading and clearing are one step, so an error set between them is not lost.
+            string lastError = Interlocked.Exchange(ref g_lastError, "");
             return lastError;
         }
 
