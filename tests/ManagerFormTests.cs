@@ -134,10 +134,11 @@ namespace RENMETO.Tests
         }
 
         [Fact]
-        public void AutoCheckOnThePoolReportsThroughTheWindowsThread()
+        public void AutoCheckOffTheWindowsThreadReportsThroughIt()
         {
             OpenMap();
             Add("Out1", "localhost:8081", 1);
+            // Makes a list update made from the checking thread throw.
             Control.CheckForIllegalCrossThreadCalls = true;
             try
             {
