@@ -131,11 +131,8 @@ namespace RENMETO.Util.MCE
                         }
 
                         // The read-only mark is cleared so that the response file can be deleted.
-                        if ((File.GetAttributes(serviceResponsePath) & FileAttributes.ReadOnly) != 0)
-                        {
-                            File.SetAttributes(serviceResponsePath, FileAttributes.Normal);
-                            File.Delete(serviceResponsePath);
-                        }
+                        File.SetAttributes(serviceResponsePath, FileAttributes.Normal);
+                        File.Delete(serviceResponsePath);
 
                         return true;
                     }

@@ -1124,19 +1124,15 @@ namespace ServerMapManagerApplication
                     // get license server and delete it
                     ArrayList arr = g_sM.GetServers();
                     NECServerMapManager.serverInfo licenseSVR = FindMatchingLicenseServer(sInfo.name, sInfo.path, arr);
-                    if (g_sM.DeleteServer(licenseSVR))
-                    {
-                        treeViewServers.Nodes.Remove(parentNode);
-                        bRes = true;
-                    } else
+                    if (!g_sM.DeleteServer(licenseSVR))
                     {
                         if (bUserEvent)
                         {
                             UpdateList(string.Format("Delete License Server : {0}", g_sM.GetLastError()));
                         }
-                        treeViewServers.Nodes.Remove(parentNode);
-                        bRes = true;
                     }
+                    treeViewServers.Nodes.Remove(parentNode);
+                    bRes = true;
                 }
                 else
                 {
