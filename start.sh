@@ -9,7 +9,7 @@ port=${PORT:-8731}
 mono stubs/NEServerStandIn/bin/Debug/net48/NEServerStandIn.exe "$port" "$@" &
 standin=$!
 trap 'kill $standin' EXIT
-cd 003_ServerMapManagerApplication/bin/Debug/net48
+cd ServerMapManagerApplication/bin/Debug/net48
 if [ -n "${DISPLAY:-}" ]; then
     mono ServerMapManagerApplication.exe
 else
