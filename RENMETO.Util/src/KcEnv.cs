@@ -31,7 +31,7 @@ namespace RENMETO.Util
         /// and workgroup paths.
         /// </summary>
         private static KcEdition edition;
-        private static readonly int SIDL_COMMON_DOCUMENTS;
+        private static readonly int CSIDL_COMMON_DOCUMENTS;
         private static readonly int CSIDL_FLAG_CREATE;
         private static readonly uint SHGFP_TYPE_CURRENT;
         private static readonly int CSIDL_PERSONAL;
@@ -50,7 +50,7 @@ namespace RENMETO.Util
         {
             EnvFileName = "env.info";
             appRoot = null;
-            SIDL_COMMON_DOCUMENTS = 0x002e;
+            CSIDL_COMMON_DOCUMENTS = 0x002e;
             CSIDL_FLAG_CREATE = 0x8000;
             SHGFP_TYPE_CURRENT = 0;
             CSIDL_PERSONAL = 0x0005;
@@ -62,12 +62,12 @@ namespace RENMETO.Util
         }
         /// <summary>
         /// Resolves one folder and returns it with a trailing separator, creating it on disk if
-        /// needed. A value under redireKeyName in the REDIR section of env.info replaces
+        /// needed. A value under redirectKeyName in the REDIR section of env.info replaces
         /// defaultPath. Either form may hold &lt;%tag%&gt; placeholders, expanded with the tags
         /// allowed for this level. Getters on the same level never reference each other's tags,
         /// which keeps tag expansion from recursing.
         /// </summary>
-        private static string GetPath(int level, string defaultPath, string redireKeyName)
+        private static string GetPath(int level, string defaultPath, string redirectKeyName)
         {
             // Loading is retried on every call until env.info loads, because a failed load leaves
             // FilePath empty.
@@ -76,9 +76,9 @@ namespace RENMETO.Util
                 script.SetFilePath(Path.Combine(SystemRootPath, EnvFileName));
             }
             string tmpFolder = string.Empty;
-            // An empty redireKeyName can never match, so callers pass it to make a folder
+            // An empty redirectKeyName can never match, so callers pass it to make a folder
             // non-redirectable.
-            if (!script.GetKeyValue(redireKeyName, "REDIR", ref tmpFolder))
+            if (!script.GetKeyValue(redirectKeyName, "REDIR", ref tmpFolder))
             {
                 tmpFolder = defaultPath;
             }
@@ -343,7 +343,7 @@ namespace RENMETO.Util
             get
             {
                 StringBuilder sb = new StringBuilder(260);
-                SHGetFolderPath(IntPtr.Zero, SIDL_COMMON_DOCUMENTS | CSIDL_FLAG_CREATE, IntPtr.Zero, SHGFP_TYPE_CURRENT, sb);
+                SHGetFolderPath(IntPtr.Zero, CSIDL_COMMON_DOCUMENTS | CSIDL_FLAG_CREATE, IntPtr.Zero, SHGFP_TYPE_CURRENT, sb);
                 return sb.ToString();
             }
         }

@@ -227,8 +227,8 @@ namespace RENMETO.Util
             int eq = trimString.IndexOf('=');
             if (eq >= 1)
             {
-                string section = trimString.Substring(0, eq).Trim();
-                if (section.IndexOf("\"") < 0)
+                string key = trimString.Substring(0, eq).Trim();
+                if (key.IndexOf("\"") < 0)
                 {
                     return LineType.KeyValue;
                 }

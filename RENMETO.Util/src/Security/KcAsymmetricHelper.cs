@@ -48,10 +48,10 @@ namespace RENMETO.Util.Security
         public static string Encrypt(this string source, KcAsymmetricKey key)
         {
             // A zero limit would make the division below throw DivideByZeroException.
-            int maxSourceStrLenth = key.MaxEncryptStringLen;
+            int maxSourceStrLength = key.MaxEncryptStringLen;
 
             // source text data to base64 string
-            if (source.Length <= maxSourceStrLenth)
+            if (source.Length <= maxSourceStrLength)
             {
                 byte[] bytes = source.ToUnicode();
                 byte[] encrypted = bytes.Encrypt(key);
@@ -60,13 +60,13 @@ namespace RENMETO.Util.Security
 
             /////////////////////////////////
             // 
-            // length > maxBufferLenth
+            // length > maxSourceStrLength
             //
             /////////////////////////////////
-            int count = source.Length / maxSourceStrLenth;
+            int count = source.Length / maxSourceStrLength;
             // Example: 250 characters with a limit of 100 gives count 2 and remain 50, so three
             // blocks.
-            int remain = source.Length % maxSourceStrLenth;
+            int remain = source.Length % maxSourceStrLength;
             int length = 0;
             if (remain > 0)
             {
@@ -87,7 +87,7 @@ namespace RENMETO.Util.Security
             byte[] bEncrypted;
             for (int i = 0; i < count; ++i)
             {
-                bOriginalString = sourceBytes.Skip(maxSourceStrLenth * 2 * i).Take(maxSourceStrLenth * 2).ToArray();
+                bOriginalString = sourceBytes.Skip(maxSourceStrLength * 2 * i).Take(maxSourceStrLength * 2).ToArray();
                 bEncrypted = bOriginalString.Encrypt(key);
                 // Offsets use the actual ciphertext length, which matches KeySizeInBytes for a
                 // single key.
@@ -96,7 +96,7 @@ namespace RENMETO.Util.Security
 
             if (remain > 0)
             {
-                bOriginalString = sourceBytes.Skip(maxSourceStrLenth * 2 * count).ToArray();
+                bOriginalString = sourceBytes.Skip(maxSourceStrLength * 2 * count).ToArray();
                 bEncrypted = bOriginalString.Encrypt(key);
                 Array.Copy(bEncrypted, 0, encryptBytes, count * bEncrypted.Length, bEncrypted.Length);
             }
@@ -291,8 +291,7 @@ namespace RENMETO.Util.Security
             cspParameters.Flags = CspProviderFlags.UseMachineKeyStore;
             cspParameters.KeyContainerName = privateKeyContainerName;
 
-            RSACryptoServiceProvider rsaProvider = null;
-            rsaProvider = new RSACryptoServiceProvider(cspParameters);
+            RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider(cspParameters);
             rsaProvider.PersistKeyInCsp = false;
             rsaProvider.Clear();
         }

@@ -63,7 +63,7 @@ namespace RENMETO.Util.Security
 
                 for (int i = 0; i < num; i++)
                 {
-                    Console.Write(" {0:X2}", (object) buffer[offset + s + i]);
+                    Console.Write(" {0:X2}", buffer[offset + s + i]);
                 }
 
                 // Runs 16 - num times, so short rows are padded and full rows still get one gap
@@ -77,7 +77,7 @@ namespace RENMETO.Util.Security
                 {
                     var val = buffer[offset + s + i];
                     // Control and non-ASCII bytes print as '.'.
-                    if ((int) val < 32 || (int) val >= 128)
+                    if (val < 32 || val >= 128)
                     {
                         Console.Write(".");
                     }
