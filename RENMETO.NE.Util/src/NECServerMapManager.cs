@@ -454,16 +454,12 @@ namespace RENMETO.NE.Util
         /// </summary>
         private bool ValidateAddServerCriteria(serverInfo sNewInfo)
         {
-            bool bResult = true;
-
-            return bResult;
+            return true;
         }
 
         private bool ValidateModifyServerCriteria(serverInfo sNewInfo, serverInfo sOldInfo)
         {
-            bool bResult = true;
-
-            return bResult;
+            return true;
         }
 
         /// <summary>

@@ -111,9 +111,8 @@ namespace RENMETO.NE.Util
 			{
 			    EventLog.WriteEntry(sSource, sEvent, type, eventID);
 			} 
-			catch (Exception e) 
+			catch (Exception) 
 			{
-				string sLogFail = "NELogger LogMsg() Exception = " + e.Message;
 			}
 		}
 	}

@@ -7,7 +7,7 @@ namespace RENMETO.NE.Util
     [Serializable()]
     public class NESFile
     {
-        [System.Xml.Serialization.XmlAttribute()]
+        [XmlAttribute()]
         public String Name;
         [XmlAttribute()]
         public String Version;

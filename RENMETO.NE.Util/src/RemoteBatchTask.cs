@@ -77,13 +77,11 @@ namespace RENMETO.NE.Util
 		{
 			// The INFO and log file paths assume m_ScannedImagesFolder has no trailing backslash.
 			// When it is empty, the result is the root-relative path "\info".
-			string lIn = m_ScannedImagesFolder + "\\info";
-			return lIn;
+			return m_ScannedImagesFolder + "\\info";
 		}
 		public string GetBatchLogFilename()
 		{
-			string lIn = m_ScannedImagesFolder + "\\log";
-			return lIn;
+			return m_ScannedImagesFolder + "\\log";
 		}
 		public string GetJobLocation()
 		{
@@ -270,7 +268,7 @@ namespace RENMETO.NE.Util
 				}
 			}
 			else
-				SetLastError(string.Format("LogBatchError : cannot find batch log file", new object[0]));
+				SetLastError("LogBatchError : cannot find batch log file");
 			return bSet;
 		}
 		/// <summary>
@@ -434,18 +432,18 @@ namespace RENMETO.NE.Util
 		/// m_taskFile is recorded even when the file is missing, so TaskFile reflects the last
 		/// attempt.
 		/// </summary>
-		public bool LoadBatchTask(string bPathTaskFile)
+		public bool LoadBatchTask(string taskFile)
 		{
-			m_taskFile = bPathTaskFile;
-			if (!File.Exists(bPathTaskFile))
+			m_taskFile = taskFile;
+			if (!File.Exists(taskFile))
 			{
-				SetLastError(string.Format("Task File \"{0}\" Does not exist", bPathTaskFile));
+				SetLastError(string.Format("Task File \"{0}\" Does not exist", taskFile));
 				return false;
 			}
 
 			// Must run first because it builds m_jobCfgFile. LoadJobName then needs the job and
 			// batch names to build the images folder.
-			bool bSet = LoadJobSetupInformation(bPathTaskFile, true);
+			bool bSet = LoadJobSetupInformation(taskFile, true);
 			if(bSet)
 			{
 				try
@@ -517,14 +515,14 @@ namespace RENMETO.NE.Util
 		/// Reads the first [Task Content] section until all three keys are found or a line looks
 		/// like a section header. With bSetConfigFile set, the job config file must also exist.
 		/// </summary>
-		private bool LoadJobSetupInformation(string bPathTaskFile, bool bSetConfigFile)
+		private bool LoadJobSetupInformation(string taskFile, bool bSetConfigFile)
 		{
 			bool bSet = false;
 			try
 			{
 				int keysFound = 0;
 				bool endReading = false;
-				StreamReader tr = new StreamReader(bPathTaskFile);
+				StreamReader tr = new StreamReader(taskFile);
 				string tmpsline;
 				while((tmpsline = tr.ReadLine()) != null)
 				{
@@ -568,14 +566,14 @@ namespace RENMETO.NE.Util
 					m_jobCfgFile = m_JobSetupRootPath + m_JobName + @"\" + JOBCFG_FILENAME;
 					if(keysFound != 3 || !File.Exists(m_jobCfgFile))
 					{
-						SetLastError(string.Format("Error parsing task file \"{0}\": Could not build Job Config Filename", bPathTaskFile));
+						SetLastError(string.Format("Error parsing task file \"{0}\": Could not build Job Config Filename", taskFile));
 						keysFound = 0;
 					}
 					else
 						bSet = true;
 				}
 				else if(keysFound != 3)
-					SetLastError(string.Format("Error parsing task file \"{0}\"", bPathTaskFile));
+					SetLastError(string.Format("Error parsing task file \"{0}\"", taskFile));
 				else
 					bSet = true;
 			}
@@ -705,14 +703,14 @@ namespace RENMETO.NE.Util
 		/// </summary>
 		private string ExtractValue(string line)
 		{
-			string fPath = "";
+			string value = "";
 			int a = line.IndexOf('=');
 			if(a != -1)
 			{
-				fPath = line.Substring(++a);
-				fPath = fPath.Trim();
+				value = line.Substring(++a);
+				value = value.Trim();
 			}
-			return fPath;
+			return value;
 		}
 		/// <summary>
 		/// The line must start with '[' and its first ']' must be the last character. Surrounding
