@@ -22,7 +22,7 @@ namespace ServerMapManagerApplication
         private const string LICENSE_KW = " License";
         private const string DEFAULT_SERVERMAP_NAME = "PRINOLORServerMap.xml";
         private static TreeNode lastSelectedNode = null;
-        private static NECServerMapManager g_sM = new NECServerMapManager();
+        private static NECServerMapManager g_serverMapManager = new NECServerMapManager();
 
         public delegate void UpdateCursorCallback(Cursor c);
         public delegate void UpdateListCallBack(string message);
@@ -343,7 +343,7 @@ namespace ServerMapManagerApplication
         public ManagerForm()
         {
             InitializeComponent();
-            Shown += new EventHandler(ClientForm_Shown);
+            Shown += new EventHandler(ManagerForm_Shown);
             Closing += new System.ComponentModel.CancelEventHandler(ManagerForm_Closing);
         }
 
@@ -351,7 +351,7 @@ namespace ServerMapManagerApplication
         /// The service host is started before the widgets are set up, so the status list shows the
         /// service start-up messages first.
         /// </summary>
-        public void ClientForm_Shown(object sender, EventArgs e)
+        public void ManagerForm_Shown(object sender, EventArgs e)
         {
             StartClientServices();
 		    InitWidgets();
@@ -389,7 +389,7 @@ namespace ServerMapManagerApplication
         private void StartClientServices()
         {
             string clientURI = "net.pipe://localhost/PRINOLORNetEditionClientLite/Service";
-            UpdateList(String.Format("Starting Client Service with NetNamedPipeBinding"));
+            UpdateList("Starting Client Service with NetNamedPipeBinding");
             Uri baseAddr = new Uri(clientURI);
             string url = "net.pipe://localhost/PRINOLORNetEditionClientLite/Service";
 
@@ -424,7 +424,7 @@ namespace ServerMapManagerApplication
         }
 
         /// <summary>
-        /// Rebuilds the tree from the file and points g_sM at it. If the file does not exist, the
+        /// Rebuilds the tree from the file and points g_serverMapManager at it. If the file does not exist, the
         /// tree stays empty but adding is still enabled, so a new map can start from nothing.
         /// Returns true only if at least one server was listed.
         /// </summary>
@@ -432,7 +432,7 @@ namespace ServerMapManagerApplication
         {
             ClearServerData();
 
-            g_sM.SetServerMapFile(serverXMLFile);
+            g_serverMapManager.SetServerMapFile(serverXMLFile);
 
             if (System.IO.File.Exists(serverXMLFile)) {
                 // Build the tree format as
@@ -440,25 +440,25 @@ namespace ServerMapManagerApplication
                 //      Type
                 //          Path
 
-                ArrayList arr = g_sM.GetServers();
+                ArrayList arr = g_serverMapManager.GetServers();
 
                 //## get all the core servers and add them to the tree
                 foreach (NECServerMapManager.serverInfo sInfo in arr)
                 {
                     // License entries get no node of their own; they only appear under the main
                     // server they pair with. Entries of any other type are skipped.
-                    if (g_sM.IsTypeAdmin(sInfo.type))
+                    if (g_serverMapManager.IsTypeAdmin(sInfo.type))
                     {
                         //## add server, add type, add path
 
                         TreeNode serverNode = new TreeNode();
                         serverNode.Text = sInfo.name;
-                        serverNode.Tag = g_sM.TypeAdmin();
+                        serverNode.Tag = g_serverMapManager.TypeAdmin();
                         treeViewServers.Nodes.Add(serverNode);
 
                         TreeNode typeNode = new TreeNode();
                         typeNode.Text = sInfo.type;
-                        typeNode.Tag = g_sM.TypeAdmin();
+                        typeNode.Tag = g_serverMapManager.TypeAdmin();
                         serverNode.Nodes.Add(typeNode);
 
                         TreeNode pathNode = new TreeNode();
@@ -472,7 +472,7 @@ namespace ServerMapManagerApplication
 
                         TreeNode licenseServerNode = new TreeNode();
                         licenseServerNode.Text = licenseServer.type;
-                        licenseServerNode.Tag = g_sM.TypeLicense();
+                        licenseServerNode.Tag = g_serverMapManager.TypeLicense();
                         serverNode.Nodes.Add(licenseServerNode);
 
                         TreeNode pathNode2 = new TreeNode();
@@ -480,16 +480,16 @@ namespace ServerMapManagerApplication
                         pathNode2.Tag = URL_TAG;
                         licenseServerNode.Nodes.Add(pathNode2);
                     }
-                    else if (g_sM.IsTypeOutput(sInfo.type))
+                    else if (g_serverMapManager.IsTypeOutput(sInfo.type))
                     {
                         TreeNode serverNode = new TreeNode();
                         serverNode.Text = sInfo.name;
-                        serverNode.Tag = g_sM.TypeOutput();
+                        serverNode.Tag = g_serverMapManager.TypeOutput();
                         treeViewServers.Nodes.Add(serverNode);
 
                         TreeNode typeNode = new TreeNode();
                         typeNode.Text = sInfo.type;
-                        typeNode.Tag = g_sM.TypeOutput();
+                        typeNode.Tag = g_serverMapManager.TypeOutput();
                         serverNode.Nodes.Add(typeNode);
 
                         TreeNode pathNode = new TreeNode();
@@ -523,7 +523,7 @@ namespace ServerMapManagerApplication
             //## create error license server
             NECServerMapManager.serverInfo retServer = new NECServerMapManager.serverInfo();
             retServer.name = "";
-            retServer.type = g_sM.TypeLicense();
+            retServer.type = g_serverMapManager.TypeLicense();
             retServer.path = "NO MATCH";
             retServer.password = "";
             retServer.user = "";
@@ -534,7 +534,7 @@ namespace ServerMapManagerApplication
 
             foreach (NECServerMapManager.serverInfo sInfo in serversArr)
             {
-                if (g_sM.IsTypeLicense(sInfo.type))
+                if (g_serverMapManager.IsTypeLicense(sInfo.type))
                 {
                     if ((sInfo.path.Contains(adminIP)) && (sInfo.name.Equals(serverName + LICENSE_KW)))
                     { retServer.Copy(sInfo); bFound = true; break; }
@@ -545,7 +545,7 @@ namespace ServerMapManagerApplication
             {
                 foreach (NECServerMapManager.serverInfo sInfo in serversArr)
                 {
-                    if (g_sM.IsTypeLicense(sInfo.type))
+                    if (g_serverMapManager.IsTypeLicense(sInfo.type))
                     {
                         if ((sInfo.path.Contains(adminIP)))
                         { retServer.Copy(sInfo); bFound = true; break; }
@@ -583,13 +583,13 @@ namespace ServerMapManagerApplication
 
             // Load URI to widget
 
-            string javaUri = FindRecursiveTag(parentNode, URL_TAG);
+            string uri = FindRecursiveTag(parentNode, URL_TAG);
             // The URL found first belongs to the main or output path, because that type node is
             // added before the license node.
-            textBoxConnectionPath.Text = ExtractIp (javaUri);
+            textBoxConnectionPath.Text = ExtractIp (uri);
             // The combo index follows the order of the items added in InitWidgets: 0 is TYPE_MAIN
             // and 1 is TYPE_OUTPUT.
-            if (parentNode.Tag.Equals(g_sM.TypeAdmin()))
+            if (parentNode.Tag.Equals(g_serverMapManager.TypeAdmin()))
             {
                 comboBoxType.SelectedIndex = 0;  //### main server
             } else
@@ -683,12 +683,12 @@ namespace ServerMapManagerApplication
             if (comboBoxType.SelectedItem.ToString().Equals(TYPE_MAIN))
             {
                 sInfoSer.path = HTTP_STRING + textBoxConnectionPath.Text + ADMIN_SERVER_STRING;
-                sInfoSer.type = g_sM.TypeAdmin();
+                sInfoSer.type = g_serverMapManager.TypeAdmin();
             } else {
-                sInfoSer.path = sInfoSer.path = HTTP_STRING + textBoxConnectionPath.Text + OUTPUT_SERVER_STRING;
-                sInfoSer.type = g_sM.TypeOutput();
+                sInfoSer.path = HTTP_STRING + textBoxConnectionPath.Text + OUTPUT_SERVER_STRING;
+                sInfoSer.type = g_serverMapManager.TypeOutput();
             }
-            sInfoSer.protocol = g_sM.ProtocolHttp();
+            sInfoSer.protocol = g_serverMapManager.ProtocolHttp();
             sInfoSer.password = "";
             sInfoSer.user = "";
             bool bAddIt = true;
@@ -723,12 +723,12 @@ namespace ServerMapManagerApplication
             if (comboBoxType.SelectedItem.ToString().Equals(TYPE_MAIN))
             {
                 sInfoSer.path = HTTP_STRING + ip + ADMIN_SERVER_STRING;
-                sInfoSer.type = g_sM.TypeAdmin();
+                sInfoSer.type = g_serverMapManager.TypeAdmin();
             } else {
-                sInfoSer.path = sInfoSer.path = HTTP_STRING + ip + OUTPUT_SERVER_STRING;
-                sInfoSer.type = g_sM.TypeOutput();
+                sInfoSer.path = HTTP_STRING + ip + OUTPUT_SERVER_STRING;
+                sInfoSer.type = g_serverMapManager.TypeOutput();
             }
-            sInfoSer.protocol = g_sM.ProtocolHttp();
+            sInfoSer.protocol = g_serverMapManager.ProtocolHttp();
             sInfoSer.password = "";
             sInfoSer.user = "";
 
@@ -739,26 +739,26 @@ namespace ServerMapManagerApplication
                 NECServerMapManager.serverInfo sInfoLic = new NECServerMapManager.serverInfo();
                 sInfoLic.name = name + LICENSE_KW;
                 sInfoLic.path = HTTP_STRING + ip + LICENSE_SERVER_STRING;
-                sInfoLic.type = g_sM.TypeLicense();
-                sInfoLic.protocol = g_sM.ProtocolHttp();
+                sInfoLic.type = g_serverMapManager.TypeLicense();
+                sInfoLic.protocol = g_serverMapManager.ProtocolHttp();
                 sInfoLic.password = "";
                 sInfoLic.user = "";
 
                 // The main entry is written first; if it succeeds but the license entry fails, the
                 // main entry stays in the map with no tree node until the file is reloaded.
-                if (g_sM.AddServer(sInfoSer) && g_sM.AddServer(sInfoLic))
+                if (g_serverMapManager.AddServer(sInfoSer) && g_serverMapManager.AddServer(sInfoLic))
                 {
                     //########
                     //## add  server, add type, add path
 
                     serverNode = new TreeNode();
                     serverNode.Text = sInfoSer.name;
-                    serverNode.Tag = g_sM.TypeAdmin();
+                    serverNode.Tag = g_serverMapManager.TypeAdmin();
                     treeViewServers.Nodes.Add(serverNode);
 
                     TreeNode typeNode = new TreeNode();
-                    typeNode.Text = g_sM.TypeAdmin();
-                    typeNode.Tag = g_sM.TypeAdmin();
+                    typeNode.Text = g_serverMapManager.TypeAdmin();
+                    typeNode.Tag = g_serverMapManager.TypeAdmin();
                     serverNode.Nodes.Add(typeNode);
 
                     TreeNode pathNode = new TreeNode();
@@ -769,8 +769,8 @@ namespace ServerMapManagerApplication
                     //TypeLicense
 
                     TreeNode licserverNode = new TreeNode();
-                    licserverNode.Text = g_sM.TypeLicense();
-                    licserverNode.Tag = g_sM.TypeLicense();
+                    licserverNode.Text = g_serverMapManager.TypeLicense();
+                    licserverNode.Tag = g_serverMapManager.TypeLicense();
                     serverNode.Nodes.Add(licserverNode);
 
                     TreeNode pathNode2 = new TreeNode();
@@ -794,7 +794,7 @@ namespace ServerMapManagerApplication
                 {
                     if (bUserEvent)
                     {
-                        UpdateList(string.Format("Add Server : {0}", g_sM.GetLastError()));
+                        UpdateList(string.Format("Add Server : {0}", g_serverMapManager.GetLastError()));
                     }
                 }
 
@@ -802,19 +802,19 @@ namespace ServerMapManagerApplication
             } else            // not main start only output
             {
 
-                if (g_sM.AddServer(sInfoSer))
+                if (g_serverMapManager.AddServer(sInfoSer))
                 {
                     //####
                     //## add  server, add type, add path
 
                     serverNode = new TreeNode();
                     serverNode.Text = sInfoSer.name;
-                    serverNode.Tag = g_sM.TypeOutput();
+                    serverNode.Tag = g_serverMapManager.TypeOutput();
                     treeViewServers.Nodes.Add(serverNode);
 
                     TreeNode typeNode = new TreeNode();
-                    typeNode.Text = g_sM.TypeOutput();
-                    typeNode.Tag = g_sM.TypeOutput();
+                    typeNode.Text = g_serverMapManager.TypeOutput();
+                    typeNode.Tag = g_serverMapManager.TypeOutput();
                     serverNode.Nodes.Add(typeNode);
 
                     TreeNode pathNode = new TreeNode();
@@ -836,7 +836,7 @@ namespace ServerMapManagerApplication
                 {
                     if (bUserEvent)
                     {
-                        UpdateList(string.Format("Add Server : {0}", g_sM.GetLastError()));
+                        UpdateList(string.Format("Add Server : {0}", g_serverMapManager.GetLastError()));
                     }
                 }
             }
@@ -873,7 +873,7 @@ namespace ServerMapManagerApplication
         private void HealthCheckServers ()
         {           
 
-            ArrayList arr = g_sM.GetServers();
+            ArrayList arr = g_serverMapManager.GetServers();
 
             Invoke(new UpdateListCallBack(this.UpdateList), new object[] { "Starting Server Health Checks" });
             foreach (NECServerMapManager.serverInfo sInfo in arr)
@@ -948,7 +948,7 @@ namespace ServerMapManagerApplication
         }
 
 
-        private int PingServerWDSL (NECServerMapManager.serverInfo sInfo)
+        private int PingServerWSDL (NECServerMapManager.serverInfo sInfo)
         {
             int iRet = 0;
             try
@@ -967,7 +967,7 @@ namespace ServerMapManagerApplication
             }
             catch (Exception ex)
             {
-                Invoke(new UpdateListCallBack(this.UpdateList), new object[] { "PingServerWDSL('" + sInfo.path + "') Exception = " + ex.Message });
+                Invoke(new UpdateListCallBack(this.UpdateList), new object[] { "PingServerWSDL('" + sInfo.path + "') Exception = " + ex.Message });
             }
 
             return iRet;
@@ -1020,11 +1020,11 @@ namespace ServerMapManagerApplication
         //## issue warnings if network edition not running
         private void IssueServerCountWarnings()
         {
-            if (g_sM.GetAdminServerCount() == 0)
+            if (g_serverMapManager.GetAdminServerCount() == 0)
             {
                 UpdateList("Warning: No Admin Servers Exist");
             }
-            if (g_sM.GetOutputServersCount() == 0)
+            if (g_serverMapManager.GetOutputServersCount() == 0)
             {
                 UpdateList("Warning: No Output Servers Exist");
             }
@@ -1091,11 +1091,11 @@ namespace ServerMapManagerApplication
             TreeNode node = null;
             // Only the top-level node's tag decides whether the type child is searched for as main
             // or output.
-            if (parentNode.Tag.ToString() == g_sM.TypeAdmin())
+            if (parentNode.Tag.ToString() == g_serverMapManager.TypeAdmin())
             {
-                node = nodeFindRecursiveTag(parentNode, g_sM.TypeAdmin());
+                node = nodeFindRecursiveTag(parentNode, g_serverMapManager.TypeAdmin());
             } else {
-                node = nodeFindRecursiveTag(parentNode, g_sM.TypeOutput());
+                node = nodeFindRecursiveTag(parentNode, g_serverMapManager.TypeOutput());
             }
             if (node == null)
             {
@@ -1109,26 +1109,26 @@ namespace ServerMapManagerApplication
             // The map type is read from the top node's tag, which PopulateServersTree and
             // AddServer set to TypeAdmin or TypeOutput.
             sInfo.type = parentNode.Tag.ToString();   // type from token
-            sInfo.protocol = g_sM.ProtocolHttp();
+            sInfo.protocol = g_serverMapManager.ProtocolHttp();
             sInfo.password = "";
             sInfo.user = "";
 
-            if (parentNode.Tag.ToString() == g_sM.TypeAdmin())
+            if (parentNode.Tag.ToString() == g_serverMapManager.TypeAdmin())
             {
                 // The main entry is deleted first, then its license entry is looked up in the
                 // remaining list. If that lookup fails, the placeholder with path "NO MATCH" is
                 // passed to DeleteServer, which fails; the node still goes, as the main entry is
                 // gone.
-                if (g_sM.DeleteServer(sInfo))
+                if (g_serverMapManager.DeleteServer(sInfo))
                 {
                     // get license server and delete it
-                    ArrayList arr = g_sM.GetServers();
+                    ArrayList arr = g_serverMapManager.GetServers();
                     NECServerMapManager.serverInfo licenseSVR = FindMatchingLicenseServer(sInfo.name, sInfo.path, arr);
-                    if (!g_sM.DeleteServer(licenseSVR))
+                    if (!g_serverMapManager.DeleteServer(licenseSVR))
                     {
                         if (bUserEvent)
                         {
-                            UpdateList(string.Format("Delete License Server : {0}", g_sM.GetLastError()));
+                            UpdateList(string.Format("Delete License Server : {0}", g_serverMapManager.GetLastError()));
                         }
                     }
                     treeViewServers.Nodes.Remove(parentNode);
@@ -1138,11 +1138,11 @@ namespace ServerMapManagerApplication
                 {
                     if (bUserEvent)
                     {
-                        UpdateList(string.Format("Delete Admin Server : {0}", g_sM.GetLastError()));
+                        UpdateList(string.Format("Delete Admin Server : {0}", g_serverMapManager.GetLastError()));
                     }
                 }
             } else {
-                if (g_sM.DeleteServer(sInfo))
+                if (g_serverMapManager.DeleteServer(sInfo))
                 {
                     treeViewServers.Nodes.Remove(parentNode);
                     bRes = true;
@@ -1150,7 +1150,7 @@ namespace ServerMapManagerApplication
                 {
                     if (bUserEvent)
                     {
-                        UpdateList(string.Format("Delete Output Server : {0}", g_sM.GetLastError()));
+                        UpdateList(string.Format("Delete Output Server : {0}", g_serverMapManager.GetLastError()));
                     }
                 }
             }
@@ -1193,10 +1193,10 @@ namespace ServerMapManagerApplication
 
                 if (comboBoxType.SelectedItem.ToString().Equals(TYPE_MAIN))
                 {
-                    sInfo.type = g_sM.TypeAdmin();
+                    sInfo.type = g_serverMapManager.TypeAdmin();
                 } else
                 {
-                    sInfo.type = g_sM.TypeOutput();
+                    sInfo.type = g_serverMapManager.TypeOutput();
                 }
                 sInfo.user = "";
                 sInfo.password = "";  
@@ -1205,9 +1205,9 @@ namespace ServerMapManagerApplication
                 {
                     sInfo.path = HTTP_STRING + textBoxConnectionPath.Text + ADMIN_SERVER_STRING; 
                 } else {
-                    sInfo.path = sInfo.path = HTTP_STRING + textBoxConnectionPath.Text + OUTPUT_SERVER_STRING; 
+                    sInfo.path = HTTP_STRING + textBoxConnectionPath.Text + OUTPUT_SERVER_STRING; 
                 }
-                sInfo.protocol = g_sM.ProtocolHttp();
+                sInfo.protocol = g_serverMapManager.ProtocolHttp();
                 sInfo.password = "";
                 sInfo.user = "";
                 // With auto check off, the entry is replaced without testing the connection.
@@ -1250,12 +1250,12 @@ namespace ServerMapManagerApplication
                             {
                                 //## reverse the selction 
                                 treeViewServers.SelectedNode = parentNode;
-                                UpdateList("Modify Server Failed " + g_sM.GetLastError());
+                                UpdateList("Modify Server Failed " + g_serverMapManager.GetLastError());
                             }
                         }
                         else
                         {
-                            UpdateList("Modify Server Failed " + g_sM.GetLastError());
+                            UpdateList("Modify Server Failed " + g_serverMapManager.GetLastError());
                         }
 
                     }
@@ -1288,13 +1288,13 @@ namespace ServerMapManagerApplication
                 // nodeType is assigned inside the call argument on both branches, so it is always
                 // set before the error message uses it.
                 string nodeType ;
-                if (parentNode.Tag.ToString() == g_sM.TypeAdmin())
+                if (parentNode.Tag.ToString() == g_serverMapManager.TypeAdmin())
                 {
-                    node = nodeFindRecursiveTag(parentNode, nodeType = g_sM.TypeAdmin());
+                    node = nodeFindRecursiveTag(parentNode, nodeType = g_serverMapManager.TypeAdmin());
                 }
                 else
                 {
-                    node = nodeFindRecursiveTag(parentNode, nodeType = g_sM.TypeOutput());
+                    node = nodeFindRecursiveTag(parentNode, nodeType = g_serverMapManager.TypeOutput());
                 }
                 if (node != null)
                 {
@@ -1302,7 +1302,7 @@ namespace ServerMapManagerApplication
                     sInfo.name = parentNode.Text;
                     sInfo.path = FindRecursiveTag(node, URL_TAG);
                     sInfo.type = parentNode.Tag.ToString();   // type from token
-                    sInfo.protocol = g_sM.ProtocolHttp();
+                    sInfo.protocol = g_serverMapManager.ProtocolHttp();
                     sInfo.password = "";
                     sInfo.user = "";
                     HealthCheckServer(sInfo, true);
@@ -1341,9 +1341,9 @@ namespace ServerMapManagerApplication
 
             if (index < httpPath.Length)
             {
-                // The start index 7 is the length of HTTP_STRING; a path with any other scheme
-                // prefix is cut at the wrong place.
-                serverIP = httpPath.Substring(7, index - 7);
+                // The host starts after HTTP_STRING; a path with any other scheme prefix is cut at
+                // the wrong place.
+                serverIP = httpPath.Substring(HTTP_STRING.Length, index - HTTP_STRING.Length);
             }
 
             return serverIP;
@@ -1384,10 +1384,10 @@ namespace ServerMapManagerApplication
                     if (bCreateNew)
                     {
                         //## Wipe out old data
-                        g_sM.SetServerMapFile(textBoxNew.Text);
+                        g_serverMapManager.SetServerMapFile(textBoxNew.Text);
                         // The map is cleared only after the user agrees to overwrite, so an
                         // existing file is wiped before the tree is rebuilt from it.
-                        g_sM.ClearServerMap();
+                        g_serverMapManager.ClearServerMap();
 
                         PopulateServersTree(textBoxNew.Text);
 
@@ -1430,7 +1430,7 @@ namespace ServerMapManagerApplication
             if (browse.ShowDialog() == DialogResult.OK)
             {
                 listBoxTransactions.Items.Clear();
-                textBoxOpen.Text = browse.FileName.ToString();
+                textBoxOpen.Text = browse.FileName;
                 textBoxNew.Text = "";
 
                 PopulateServersTree(textBoxOpen.Text);

@@ -82,8 +82,7 @@ namespace ServerMapManagerApplication
         {
             // The error is cleared once read, so a second call returns "" until the next failure.
             // Reading and clearing are one step, so an error set between them is not lost.
-            string lastError = Interlocked.Exchange(ref g_lastError, "");
-            return lastError;
+            return Interlocked.Exchange(ref g_lastError, "");
         }
 
         #endregion
